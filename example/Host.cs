@@ -79,7 +79,7 @@ public static class Host {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string first = words.FirstOrDefault() ?? "";
         if (clicks.Contains(first))
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) go.SendMessage(first);
+            SendToAll(first);
         else if (first.EndsWith("Slider") && words.Length == 2 && GameObject.Find(first) is GameObject slider)
             slider.GetComponent<Slider>().value = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
         else if (first == "Escape")
@@ -96,9 +96,13 @@ public static class Host {
             SoundManager.instance.RandomizeSfx(words.Skip(1).Select(Clip).ToArray());
         else
             Console.Error.WriteLine("unknown line: " + line);
-        foreach (string message in new[] { "FixedUpdate", "Update" })
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) go.SendMessage(message);
+        SendToAll("FixedUpdate");
+        SendToAll("Update");
         Input.keysHeld.Clear();
+    }
+
+    static void SendToAll(string message) {
+        foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) go.SendMessage(message);
     }
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
