@@ -46,11 +46,11 @@ public class GameManager : MonoBehaviour {
 
     /// <summary>
     /// Each scene load advances the saved stage by one and stores it before building the maze. For
-    /// example, a saved 3 builds level 4.
+    /// example, a saved 3 builds level 4, and no save counts as level 1, so it builds level 2.
     /// </summary>
     private void OnLevelWasLoaded(int index)
     {
-        int stage = PlayerPrefs.GetInt("Stage", 0);
+        int stage = PlayerPrefs.GetInt("Stage", 1);
         level = stage + 1;
         PlayerPrefs.SetInt("Stage", level);
         InitGame();

@@ -323,7 +323,7 @@ public class MazeGenerator : MonoBehaviour {
                     //apply the instantiation of floor elements with right value set (type and positions)
 
                     Vector3 spawnPosition = new Vector3(rndX, 0.3f, rndY);
-                    Quaternion quat = Quaternion.Euler(90, Coin.transform.rotation.x, Coin.transform.rotation.x);
+                    Quaternion quat = Quaternion.Euler(90, Coin.transform.rotation.eulerAngles.y, Coin.transform.rotation.eulerAngles.z);
                     GameObject go = Instantiate(Coin, spawnPosition, quat) as GameObject;
                     go.transform.SetParent(MazeHolder);
                     Maze[rndX, rndY] = 1;

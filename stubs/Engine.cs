@@ -32,6 +32,17 @@ namespace UnityEngine {
             return new Quaternion(cy * sx * cz + sy * cx * sz, sy * cx * cz - cy * sx * sz,
                 cy * cx * sz - sy * sx * cz, cy * cx * cz + sy * sx * sz);
         }
+
+        /// <summary>The degrees that Euler takes to give this rotation, each from 0 up to 360.</summary>
+        public Vector3 eulerAngles {
+            get {
+                double d = 180 / Math.PI;
+                float Deg(double radians) => (float)((radians * d + 360) % 360);
+                return new Vector3(Deg(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
+                    Deg(Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y))),
+                    Deg(Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z))));
+            }
+        }
     }
 
     public struct Color {

@@ -71,8 +71,9 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void SceneLoadAdvancesTheSavedStageAndReplacesTheBoard() {
-        PlayerPrefs.SetInt("Stage", 2);
         Start();
+        Play("load");
+        Assert.Equal((2, 2), (gm.level, PlayerPrefs.GetInt("Stage", 0)));
         GameObject board = GameObject.Find("MazeBoard");
         Play("load");
         Assert.Equal(3, gm.level);
