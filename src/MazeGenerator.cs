@@ -177,7 +177,7 @@ public class MazeGenerator : MonoBehaviour {
                     //apply the instantiation of wall elements with right value set (type and positions)
                     Vector3 spawnPosition = new Vector3(x, toInstantiate.transform.position.y, y);
 
-                    GameObject go = Instantiate(toInstantiate, spawnPosition, Quaternion.identity) as GameObject;
+                    GameObject go = Instantiate(toInstantiate, spawnPosition, Quaternion.identity);
 
                     //Set wallholder object as parent of wall elements insta. to keep Hierarchy tidy
                     go.transform.SetParent(MazeHolder);
@@ -207,7 +207,7 @@ public class MazeGenerator : MonoBehaviour {
 
                         //apply the instantiation of floor elements with right value set (type and positions)
                         Vector3 spawnPosition = new Vector3(x, Egg.transform.position.y, y);
-                        GameObject go = Instantiate(Egg, spawnPosition, Quaternion.identity) as GameObject;
+                        GameObject go = Instantiate(Egg, spawnPosition, Quaternion.identity);
                         go.transform.SetParent(MazeHolder);
                         // Marking the egg cell 1 stops food and coins from landing on it. No block
                         // appears there because walls are already built.
@@ -233,7 +233,7 @@ public class MazeGenerator : MonoBehaviour {
                         //apply the instantiation of floor elements with right value set (type and positions)
                         Vector3 spawnPosition = new Vector3(x, Egg.transform.position.y, y);
 
-                        GameObject go = Instantiate(Egg, spawnPosition, Quaternion.identity) as GameObject;
+                        GameObject go = Instantiate(Egg, spawnPosition, Quaternion.identity);
                         go.transform.SetParent(MazeHolder);
                         Maze[x, y] = 1;
                         check = true;
@@ -264,7 +264,7 @@ public class MazeGenerator : MonoBehaviour {
             {
                 Vector3 spawnPosition = new Vector3(x * 10, 0, y * 10);
 
-                GameObject go = Instantiate(toInstantiate, spawnPosition, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(toInstantiate, spawnPosition, Quaternion.identity);
 
                 go.transform.SetParent(MazeHolder);
             }
@@ -291,7 +291,7 @@ public class MazeGenerator : MonoBehaviour {
                 {
                     //apply the instantiation of floor elements with right value set (type and positions)
                     Vector3 spawnPosition = new Vector3(rndX, 0, rndY);
-                    GameObject go = Instantiate(Melon, spawnPosition, Quaternion.identity) as GameObject;
+                    GameObject go = Instantiate(Melon, spawnPosition, Quaternion.identity);
                     go.transform.SetParent(MazeHolder);
                     Maze[rndX, rndY] = 1;
                     checking = true;                   
@@ -324,7 +324,7 @@ public class MazeGenerator : MonoBehaviour {
 
                     Vector3 spawnPosition = new Vector3(rndX, 0.3f, rndY);
                     Quaternion quat = Quaternion.Euler(90, Coin.transform.rotation.eulerAngles.y, Coin.transform.rotation.eulerAngles.z);
-                    GameObject go = Instantiate(Coin, spawnPosition, quat) as GameObject;
+                    GameObject go = Instantiate(Coin, spawnPosition, quat);
                     go.transform.SetParent(MazeHolder);
                     Maze[rndX, rndY] = 1;
                     check = true;
