@@ -134,13 +134,13 @@ public class MazeGenerator : MonoBehaviour {
         return validNeighbors;
     }
 
-    bool HasThreeWallsIntact(Vector2 Vector2ToCheck)
+    bool HasThreeWallsIntact(Vector2 toCheck)
     {
         int intactWallCounter = 0;
 
         foreach (Vector2 offset in offsets)
         {
-            Vector2 neighborToCheck = new Vector2(Vector2ToCheck.x + offset.x, Vector2ToCheck.y + offset.y);
+            Vector2 neighborToCheck = new Vector2(toCheck.x + offset.x, toCheck.y + offset.y);
 
             if (IsInside(neighborToCheck))
             {
@@ -164,7 +164,7 @@ public class MazeGenerator : MonoBehaviour {
         MazeHolder = new GameObject("MazeBoard").transform;
 
         // One wall prefab is used for the whole maze.
-        int random = UnityEngine.Random.Range(0, Blocks.Length);
+        int blockIndex = UnityEngine.Random.Range(0, Blocks.Length);
 
         for (int x = 0; x <= Maze.GetUpperBound(0); x++)
         {
@@ -172,7 +172,7 @@ public class MazeGenerator : MonoBehaviour {
             {
                 if (Maze[x, y] == 1)
                 {
-                    GameObject toInstantiate = Blocks[random];                  
+                    GameObject toInstantiate = Blocks[blockIndex];                  
 
                     //apply the instantiation of wall elements with right value set (type and positions)
                     Vector3 spawnPosition = new Vector3(x, toInstantiate.transform.position.y, y);
@@ -191,10 +191,10 @@ public class MazeGenerator : MonoBehaviour {
     {
         // The egg goes in the first dead end (a floor cell with three wall neighbours) found from
         // the highest x column down. A coin flip decides whether y is scanned downward or upward.
-        int random1 = UnityEngine.Random.Range(0, 2);
+        int scanDirection = UnityEngine.Random.Range(0, 2);
 
         bool check = false;
-        if (random1 == 0)
+        if (scanDirection == 0)
         {
             for (int x = Maze.GetUpperBound(0); x >= 0; x--)
             {
@@ -248,19 +248,19 @@ public class MazeGenerator : MonoBehaviour {
     //Instantiate maze ground
     void InstantiatePlanes()
     {
-        // Ground pieces are spaced 10 units apart in a grd x grd grid. Width 9 gives 2 and width
+        // Ground pieces are spaced 10 units apart, gridSize to a side. Width 9 gives 2 and width
         // 13 gives 3.
-        int grd = (width / 6) + 1;
+        int gridSize = (width / 6) + 1;
 
-        int random2 = UnityEngine.Random.Range(0, Planes.Length);
+        int planeIndex = UnityEngine.Random.Range(0, Planes.Length);
 
-        GameObject toInstantiate = Planes[random2];
+        GameObject toInstantiate = Planes[planeIndex];
 
-        Debug.Log(random2);
+        Debug.Log(planeIndex);
 
-        for (int x = 0; x < grd; x++)
+        for (int x = 0; x < gridSize; x++)
         {
-            for (int y = 0; y < grd; y++)
+            for (int y = 0; y < gridSize; y++)
             {
                 Vector3 spawnPosition = new Vector3(x * 10, 0, y * 10);
 
@@ -303,7 +303,7 @@ public class MazeGenerator : MonoBehaviour {
     //Instantiate Coin
     void InstantiateCoin()
     {
-        int num = 0;
+        int attempts = 0;
         // Ten coins are placed per level.
         int coinCount = GameManager.instance.level * 10;
         for (int i = 0; i < coinCount; i++)
@@ -312,9 +312,9 @@ public class MazeGenerator : MonoBehaviour {
 
             while (!check)
             {
-                // num counts attempts across all coins and is never reset. After 100 total tries
+                // attempts counts tries across all coins and is never reset. After 100 total tries
                 // each remaining coin gets a single attempt, so fewer coins may appear.
-                num++;
+                attempts++;
                 int rndX = UnityEngine.Random.Range(0, width);
                 int rndY = UnityEngine.Random.Range(0, height);
 
@@ -329,7 +329,7 @@ public class MazeGenerator : MonoBehaviour {
                     Maze[rndX, rndY] = 1;
                     check = true;
                 }
-                if (num > 100)
+                if (attempts > 100)
                 {
                     check = true;
                 }
